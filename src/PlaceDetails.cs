@@ -1,0 +1,14 @@
+using System;
+
+namespace Model
+{
+    public class PlaceDetails : PlaceInfo
+    {
+        public String description { get; set; }
+        public String phoneNumber { get; set; }
+        public String fax { get; set; }
+        public double rankPoint { get; set; }
+        public String imageURL1 { get; set; }
+        public int viewLevel { get; set; }
+    }
+}
