@@ -9,6 +9,9 @@ namespace Model
         public String fax { get; set; }
         public double rankPoint { get; set; }
         public String imageURL1 { get; set; }
+        public String imageURL2 { get; set; }
+        public String imageURL3 { get; set; }
+        public String imageURL4 { get; set; }
         public int viewLevel { get; set; }
     }
 }

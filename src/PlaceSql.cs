@@ -99,9 +99,9 @@ namespace DataAccess
                     pd.fax= util.validDataString(sdr["Fax"]);
                     pd.rankPoint = util.validDataDouble(sdr["RankPoint"]);
                     pd.imageURL1 = util.validDataString(sdr["Image1"]);
-                    pd.imageURL1 = util.validDataString(sdr["Image2"]);
-                    pd.imageURL1 = util.validDataString(sdr["Image3"]);
-                    pd.imageURL1 = util.validDataString(sdr["Image4"]);
+                    pd.imageURL2 = util.validDataString(sdr["Image2"]);
+                    pd.imageURL3 = util.validDataString(sdr["Image3"]);
+                    pd.imageURL4 = util.validDataString(sdr["Image4"]);
                     pd.x = util.validDataDouble(sdr["X"]);
                     pd.y = util.validDataDouble(sdr["Y"]);
                     pd.viewLevel = util.validDataInt(sdr["ViewLevel"]);
@@ -296,7 +296,7 @@ namespace DataAccess
                             {
                                 do
                                 {
-                                    rankPoint.Add(util.validDataInt(dr["Point"]));
+                                    rankPoint.Add(util.validDataInt(dr["RankPoint"]));
                                 }
                                 while (dr.Read());
                                 dr.Close();
