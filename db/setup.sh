@@ -2,7 +2,7 @@
 # Instaluje (gdy go brak) i uruchamia MariaDB, po czym laduje schemat bazy BackEnd.
 set -e
 cd "$(dirname "$0")"
-if ! command -v mariadbd >/dev/null && [ ! -x /usr/sbin/mariadbd ]; then
+if ! dpkg -s mariadb-server >/dev/null 2>&1; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y mariadb-server
 fi
