@@ -156,8 +156,25 @@ namespace DataAccess
         /// <returns></returns>
         public Boolean joinGroupResult(String userName, String userPass, String groupName, String groupPass)
         {            
+            String selectGroupQuery = "SELECT * FROM Groups WHERE GroupName = @groupName AND GroupPass = @groupPass";
             String insertQuery = "INSERT INTO User_Group VALUES (@userName, @groupName, '')";
+            if (!loginResult(userName, userPass))
+            {
+                return isSuccess;
+            }
             try{
+                connect();
+                cmd = new SqlCommand(selectGroupQuery, sqlCon);
+                cmd.Parameters.AddWithValue("@groupName", (object)groupName ?? DBNull.Value);
+                cmd.Parameters.AddWithValue("@groupPass", (object)groupPass ?? DBNull.Value);
+                using (sqlCon)
+                {
+                    isSuccess = cmd.ExecuteScalar() != null;
+                }
+                if (!isSuccess)
+                {
+                    return isSuccess;
+                }
                 connect();
                 cmd = new SqlCommand(insertQuery, sqlCon);
                 cmd.Parameters.AddWithValue("@userName", (object)userName ?? DBNull.Value);

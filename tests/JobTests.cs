@@ -57,12 +57,15 @@ namespace BackEnd.Tests
         [Fact]
         public void groupRulesRefuseWrongPasswordsAndNames()
         {
-            String user = unique("u"), group = unique("g");
+            String user = unique("u"), member = unique("u"), group = unique("g");
             users.registerResult(user, "haslo");
+            users.registerResult(member, "p2");
             Assert.False(users.loginResult(user, "zle"));
             Assert.False(users.createGroupResult(user, "zle", group, "gp"));
             Assert.True(users.createGroupResult(user, "haslo", group, "gp"));
             Assert.False(users.createGroupResult(user, "haslo", group, "gp"));
+            Assert.False(users.joinGroupResult(member, "zle", group, "gp"));
+            Assert.False(users.joinGroupResult(member, "p2", group, "zle"));
             Assert.False(users.joinGroupResult(user, "haslo", unique("g"), "gp"));
         }
 
